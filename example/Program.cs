@@ -52,7 +52,7 @@ public static class Program
         Engine.Frame();
     }
 
-    static GameObject MakePlayer()
+    public static GameObject MakePlayer()
     {
         var player = Make("Player", "Player", new Vector3(0, 1, 0));
         player.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);

@@ -18,8 +18,9 @@ public class CustomNetworkManager : NetworkManager
 
     public override void OnClientDisconnect(NetworkConnection conn)
     {
-        base.OnClientDisconnect(conn);
+        // Removed before the base call stops the client and clears its player.
         GameObject.FindGameObjectWithTag("CameraFocus").GetComponent<LevelFocus>().RemovePlayer(conn.identity.gameObject);
+        base.OnClientDisconnect(conn);
     }
 
     public override void OnServerAddPlayer(NetworkConnection conn)

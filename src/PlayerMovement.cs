@@ -24,14 +24,14 @@ public class PlayerMovement : NetworkBehaviour
             Debug.LogError(gameObject + "has no rigid body");
         }
 
+        // Every player's copy asks the camera focus to rescan, so each machine's shared camera picks
+        // up players spawned before it and after it.
+        GameObject.FindGameObjectWithTag("CameraFocus").GetComponent<LevelFocus>().GetPlayers();
+
         if (!isLocalPlayer) return;
 
         rb.useGravity = true;
         rb.isKinematic = false;
-        
-        // Each local player asks the camera focus to rescan, so the shared camera picks up players
-        // spawned before it.
-        GameObject.FindGameObjectWithTag("CameraFocus").GetComponent<LevelFocus>().GetPlayers();
     }
 
     void Update()

@@ -72,6 +72,10 @@ public class GameTests
         Assert.Contains("camera targets 1", Run("frames 1"));
         Assert.Contains("camera targets 2", Run("connect", "frames 1"));
         Assert.Contains("client False to localhost, camera targets 1", Run("disconnect", "frames 1"));
+        // A newcomer's copy spawned on a machine that is not the server joins its camera too.
+        Program.Load();
+        Program.MakePlayer();
+        Assert.Contains("camera targets 1", Run("frames 1"));
     }
 
     [Fact]
